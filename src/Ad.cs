@@ -1,6 +1,5 @@
 using System.Data;
 using System.Collections.Generic;
-using Maticsoft.Common;
 using StockHelper.Model;
 namespace StockHelper.BLL
 {
