@@ -15,9 +15,11 @@ namespace cpl
             get { return ConfigurationManager.ConnectionStrings["ConnectionString"]; }
         }
 
+        private static readonly Lazy<DbProviderFactory> factory = new Lazy<DbProviderFactory>(() => DbProviderFactories.GetFactory(Setting.ProviderName));
+
         private static DbProviderFactory Factory
         {
-            get { return DbProviderFactories.GetFactory(Setting.ProviderName); }
+            get { return factory.Value; }
         }
 
         public static string StringToMD5Hash(string inputString)
