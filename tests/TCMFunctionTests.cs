@@ -59,18 +59,19 @@ namespace StockHelper.Tests
             string desc = Guid.NewGuid().ToString();
             TCMFunction.WriteLogFile(7, "user", "method", desc);
             string log = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/T+0/Client/Log/LogFile.txt";
-            Assert.Contains(" ID:7\n\r " + "method\n\r " + desc, File.ReadAllText(log));
+            Assert.Contains(" ID:7\n\r method\n\r " + desc, File.ReadAllText(log));
         }
 
         [Fact]
         public void WriteLogFilePathMovesAFullLogAside()
         {
-            string dir = "/T+0/Test" + Guid.NewGuid().ToString("N"), path = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + dir;
+            string dir = "\\T+0\\Test" + Guid.NewGuid().ToString("N"), path = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + dir.Replace('\\', '/');
             try
             {
-                while (!File.Exists(path + "/LogFile.txt") || new FileInfo(path + "/LogFile.txt").Length <= 2048)
-                    TCMFunction.WriteLogFilePath(1, "user", "method", "old", "\\" + dir.Substring(1).Replace('/', '\\'));
-                TCMFunction.WriteLogFilePath(1, "user", "method", "new", "\\" + dir.Substring(1).Replace('/', '\\'));
+                do
+                    TCMFunction.WriteLogFilePath(1, "user", "method", "old", dir);
+                while (new FileInfo(path + "/LogFile.txt").Length <= 2048);
+                TCMFunction.WriteLogFilePath(1, "user", "method", "new", dir);
                 Assert.Single(Directory.GetFiles(path, "*-LogFile.txt"));
                 string log = File.ReadAllText(path + "/LogFile.txt");
                 Assert.Contains(" new", log);
