@@ -60,6 +60,7 @@ namespace StockHelper.BLL.tcm
             {
                 if (dirsize > 1024 * 1024 * 100)
                 {
+                    dirsize -= new FileInfo(f.Key).Length;
                     File.Delete(f.Key);
                 }
             }
@@ -122,6 +123,7 @@ namespace StockHelper.BLL.tcm
             {
                 if (dirsize > 1024 * 1024 * 100)
                 {
+                    dirsize -= new FileInfo(f.Key).Length;
                     File.Delete(f.Key);
                 }
             }
