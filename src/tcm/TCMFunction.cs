@@ -174,7 +174,7 @@ namespace StockHelper.BLL.tcm
             }
             catch (System.Net.WebException ex)
             {
-                TCMFunction.WriteLogFile(-1, "Client_login", "BLL.tcm.TCMFunction" + new System.Diagnostics.StackTrace(true).GetFrame(1).GetMethod().Name.ToString(), ex.Message);
+                TCMFunction.WriteLogFile(-1, "Client_login", "BLL.tcm.TCMFunction" + new System.Diagnostics.StackTrace(true).GetFrame(1).GetMethod().Name, ex.Message);
                 return null;
             }
         }
@@ -209,7 +209,7 @@ namespace StockHelper.BLL.tcm
             }
             catch (System.Net.WebException ex)
             {
-                TCMFunction.WriteLogFile(-1, "Client_login", "BLL.tcm.TCMFunction" + new System.Diagnostics.StackTrace(true).GetFrame(1).GetMethod().Name.ToString(), ex.Message);
+                TCMFunction.WriteLogFile(-1, "Client_login", "BLL.tcm.TCMFunction" + new System.Diagnostics.StackTrace(true).GetFrame(1).GetMethod().Name, ex.Message);
                 return null;
             }
         }
@@ -316,7 +316,6 @@ namespace StockHelper.BLL.tcm
 
         public static decimal StockYesterdayRiseFall(string sypes, string stocknumber)//股票昨天一个交易日以来涨跌幅
         {
-            WebClient wc = new WebClient();
             try
             {
                 string str = "";
