@@ -161,12 +161,12 @@ namespace StockHelper.BLL.tcm
         }
 
         //根据股票类型编号与股票编号获取四档数据
-        public static string StockData(String sypestocknumber)
+        public static string StockData(String typestocknumber)
         {
             try
             {
                 WebClient wc = new WebClient();
-                string str = wc.DownloadString("http://qt.gtimg.cn/q=" + sypestocknumber);
+                string str = wc.DownloadString("http://qt.gtimg.cn/q=" + typestocknumber);
                 if (str == "pv_none_match=1;")//代码有误
                     return "";
                 str = str.Substring(str.IndexOf("\"") + 1, str.LastIndexOf("\"") - str.IndexOf("\"") - 1);
@@ -179,7 +179,7 @@ namespace StockHelper.BLL.tcm
             }
         }
         //根据股票类型编号与股票编号获取当天分时及K线数据
-        public static string StockMinuteData(String sypestocknumber, string ktype)
+        public static string StockMinuteData(String typestocknumber, string ktype)
         {
             try
             {
@@ -200,7 +200,7 @@ namespace StockHelper.BLL.tcm
                         break;
                 }
                 WebClient wc = new WebClient();
-                string str = wc.DownloadString(string.Format("{0}{1}.js", path, sypestocknumber));
+                string str = wc.DownloadString(string.Format("{0}{1}.js", path, typestocknumber));
                 if (str == null)
                     return "";
                 str = str.Substring(str.IndexOf("\"") + 1, str.LastIndexOf("\"") - str.IndexOf("\"") - 1);
@@ -215,10 +215,10 @@ namespace StockHelper.BLL.tcm
         }
 
         //根据股票类型编号与股票编号获取最简洁数据
-        public static string StockDataShort(String sypestocknumber)
+        public static string StockDataShort(String typestocknumber)
         {
             WebClient wc = new WebClient();
-            string str = wc.DownloadString("http://qt.gtimg.cn/q=s_" + sypestocknumber);
+            string str = wc.DownloadString("http://qt.gtimg.cn/q=s_" + typestocknumber);
             if (str == "pv_none_match=1;")//代码有误
                 return "";
             str = str.Substring(str.IndexOf("\"") + 1, str.LastIndexOf("\"") - str.IndexOf("\"") - 1);
@@ -252,13 +252,13 @@ namespace StockHelper.BLL.tcm
             return pric;
         }
 
-        public static String StockNowRiseFall(String sypestocknumber)//根据股票类型编号与股票编号股票实时涨跌幅
+        public static String StockNowRiseFall(String typestocknumber)//根据股票类型编号与股票编号股票实时涨跌幅
         {
             WebClient wc = new WebClient();
             string riseFall = "1000~1000";
             try
             {
-                string str = wc.DownloadString("http://qt.gtimg.cn/q=" + sypestocknumber);
+                string str = wc.DownloadString("http://qt.gtimg.cn/q=" + typestocknumber);
                 if (str == "pv_none_match=1;")//代码有误
                 {
                     return riseFall;
@@ -314,14 +314,14 @@ namespace StockHelper.BLL.tcm
             return DateTime.Now.ToString("fffffff");
         }
 
-        public static decimal StockYesterdayRiseFall(string sypes, string stocknumber)//股票昨天一个交易日以来涨跌幅
+        public static decimal StockYesterdayRiseFall(string type, string stocknumber)//股票昨天一个交易日以来涨跌幅
         {
             try
             {
                 string str = "";
                 string[] arr = null;
                 decimal ma5 = 0.00M;
-                System.Data.DataSet ds = cpl.Veldavio.GetDataSetSql(" select top 2 isnull(cr.Content,'') from TCMGP_StockClosedDataRecord  cr\r\n        left join TCMGP_StockInfor si on si.ID=cr.GP_StockInforID\r\n        left join TCMGP_StockType  st on st.ID=cr.TCMGP_StockTypeID\r\n        where st.Number='" + SqlQuote(sypes) + "' and si.Number='" + SqlQuote(stocknumber) + "' order by cr.[Time] desc");
+                System.Data.DataSet ds = cpl.Veldavio.GetDataSetSql(" select top 2 isnull(cr.Content,'') from TCMGP_StockClosedDataRecord  cr\r\n        left join TCMGP_StockInfor si on si.ID=cr.GP_StockInforID\r\n        left join TCMGP_StockType  st on st.ID=cr.TCMGP_StockTypeID\r\n        where st.Number='" + SqlQuote(type) + "' and si.Number='" + SqlQuote(stocknumber) + "' order by cr.[Time] desc");
                 if (ds != null)
                 {
                     if (ds.Tables[0].Rows.Count > 0)
